@@ -1,0 +1,4 @@
+public interface IOnStepListener
+{
+    void OnNewStep(int step);
+}

@@ -1,0 +1,4 @@
+public interface LocationListener
+{
+    void OnNewPosition(Position Location);
+}

@@ -1,0 +1,4 @@
+public interface OnEventChangeListener
+{
+    void GameStatusChanged(int GameStatus);
+}

@@ -1,0 +1,5 @@
+public interface OnVisitorChangeListener
+{
+    void OnUpdatedActivationCode(bool Success);
+    void OnRegistrationCompleted(int StatusCode);
+}

@@ -1,0 +1,5 @@
+public interface OnWaypointUpdate
+{
+    void GetWaypointUpdate(Waypoint W);
+    void WaypointLoaded(Waypoint W);
+}
