@@ -148,9 +148,7 @@ public class APIRequest
     public void Get(string url)
     {
         SetUrl(url);
-        // The request is built from the url as passed, not from Url, so the protocol prefix added
-        // by SetUrl is only in Url and in the stored Data.
-        LaunchWebRequest(UnityWebRequest.Get(url));
+        LaunchWebRequest(UnityWebRequest.Get(Url));
     }
 
     /// <summary>
@@ -177,7 +175,7 @@ public class APIRequest
     {
         SetUrl(url);
         Form = form;
-        LaunchWebRequest(UnityWebRequest.Post(url, form));
+        LaunchWebRequest(UnityWebRequest.Post(Url, form));
     }
 
     /// <summary>
@@ -228,7 +226,7 @@ public class APIRequest
     {
         SetUrl(url);
         Type = RequestType.TEXTURE;
-        LaunchWebRequest(UnityWebRequestTexture.GetTexture(url));
+        LaunchWebRequest(UnityWebRequestTexture.GetTexture(Url));
     }
 
     /// <summary>
@@ -269,7 +267,7 @@ public class APIRequest
     {
         SetUrl(url);
         Type = RequestType.AUDIO;
-        LaunchWebRequest(UnityWebRequestMultimedia.GetAudioClip(url, GetAudioExtension(url)));
+        LaunchWebRequest(UnityWebRequestMultimedia.GetAudioClip(Url, GetAudioExtension(url)));
     }
 
     /// <summary>

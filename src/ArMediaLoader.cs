@@ -279,7 +279,7 @@ public class ArMediaLoader : MonoBehaviour
             gif.Start();
             gif.LoadFromMedia(media);
 
-            float deltaSize = gif.width / gif.height;
+            float deltaSize = 1f * gif.width / gif.height;
 
             if (deltaSize > 1)
             {

@@ -1,0 +1,186 @@
+using System.Collections;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Networking;
+
+/// <summary>
+/// Singleton showing a waypoint's pages one after the other: one page per content media (by its
+/// type) then one per question, each shown by the scene's WayPointBehaviour of that type, with
+/// the page dots of the paginator. A page's next button validates it (WayPointBehaviour.GoNext);
+/// the manager moves on only once that page allows it, and closes after the last one.
+/// </summary>
+public class WayPointUIManager : MonoBehaviour
+{
+    private static WayPointUIManager instance;
+
+    [SerializeField]
+    private WayPointBehaviour[] ListInstance; // one per WayPointType
+    [SerializeField]
+    private PaginatorWayPointBehaviour Paginator;
+
+    // Localization key of the next button once a question is validated.
+    public string GoNextStepLabel = "WAYPOINT_NEXT_STEP";
+
+    // Set once the photo information panel was seen, so it is not shown again.
+    [HideInInspector]
+    public bool InformationPhotoDisplayed = false;
+
+    private WayPointContainer Container;
+    private int CurrentPage = -1;
+
+    private void Awake()
+    {
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else
+        {
+            Debug.LogWarning("Several instance of WayPointUIManager");
+            Destroy(this);
+        }
+    }
+
+    public static WayPointUIManager GetInstance()
+    {
+        return instance;
+    }
+
+    /// <summary>
+    /// Number is the waypoint's Content.Number, its key in WaypointManager.
+    /// </summary>
+    public void ShowWayPointFromMenu(int number)
+    {
+        Waypoint waypoint = WaypointManager.GetInstance().Get(number);
+        if (waypoint == null)
+        {
+            Debug.LogError("No waypoint " + number);
+            return;
+        }
+        StopAllCoroutines();
+        Close();
+        StartCoroutine(ShowWayPoint(BuildContainer(waypoint)));
+    }
+
+    private WayPointContainer BuildContainer(Waypoint waypoint)
+    {
+        WayPointContainer container = new WayPointContainer() { Id = waypoint.Content.Number, RealId = waypoint.Id };
+
+        foreach (Media media in waypoint.Content.GetAllContent())
+        {
+            WayPointItem item = AddItem(container, waypoint, (WayPointType)media.Type);
+            if (item == null)
+                continue;
+            item.Title = media.Name;
+            item.Text = media.Description;
+            item.Media = media;
+            if (item.Type == WayPointType.IMAGE && !media.IsImageGIF())
+                item.Image = UIUtility.LoadImageFromMedia(media);
+            else if (item.Type == WayPointType.VIDEO)
+                item.urlVideo = File.Exists(media.GetLocalPath()) ? media.GetLocalPath() : media.WebPath;
+            else if (item.Type == WayPointType.LINK)
+                item.LinkURL = media.WebPath;
+        }
+
+        foreach (Question question in waypoint.Content.GetAllQuestions())
+        {
+            WayPointItem item = AddItem(container, waypoint, WayPointType.QUESTION);
+            item.IdQuestion = question.Id;
+            item.Question = question.Content;
+            item.Text = question.Comment; // shown once answered
+            item.Answers = question.Answers.OrderBy(answer => answer.Number)
+                .Select(answer => new WayPointAnswerItem() { Id = answer.Id, Label = answer.Content, Correct = answer.IsCorrect })
+                .ToList();
+        }
+        return container;
+    }
+
+    /// <summary>
+    /// Adds the item with the scene's page of its type; null when the scene has no such page.
+    /// </summary>
+    private WayPointItem AddItem(WayPointContainer container, Waypoint waypoint, WayPointType type)
+    {
+        WayPointBehaviour page = ListInstance.FirstOrDefault(behaviour => behaviour.GetTypeWayPoint() == type);
+        if (page == null)
+        {
+            Debug.LogWarning("No waypoint page for type " + type);
+            return null;
+        }
+        WayPointItem item = new WayPointItem()
+        {
+            Id = container.Id,
+            RealId = waypoint.Id,
+            Title = waypoint.Content.Name,
+            Order = container.ListItems.Count,
+            Type = type
+        };
+        container.ListItems.Add(item);
+        container.ListInstance.Add(page);
+        return item;
+    }
+
+    private IEnumerator ShowWayPoint(WayPointContainer container)
+    {
+        // Sounds are read from their local files before the pages open.
+        foreach (WayPointItem item in container.ListItems.Where(i => i.Type == WayPointType.AUDIO))
+        {
+            string path = item.Media.GetLocalPath();
+            UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip("file://" + path,
+                path.ToLower().EndsWith(".wav") ? AudioType.WAV : path.ToLower().EndsWith(".ogg") ? AudioType.OGGVORBIS : AudioType.MPEG);
+            yield return request.SendWebRequest();
+            if (!request.isNetworkError && !request.isHttpError)
+                item.Audio = DownloadHandlerAudioClip.GetContent(request);
+        }
+
+        if (container.ListItems.Count == 0)
+            yield break;
+
+        Container = container;
+        Paginator.SetActive(container.ListItems.Count > 1);
+        Paginator.SetTotalPageNumber(container.ListItems.Count);
+        ShowPage(0);
+    }
+
+    private void ShowPage(int page)
+    {
+        CurrentPage = page;
+        WayPointBehaviour behaviour = Container.ListInstance[page];
+        behaviour.SetupWayPointItem(Container.ListItems[page]);
+        behaviour.PrepareToBeSeen();
+        behaviour.Show();
+        Paginator.SetPageNumber(page);
+    }
+
+    /// <summary>
+    /// Called by the pages after validation: next page, or closing after the last one.
+    /// </summary>
+    public void GoNext()
+    {
+        if (Container == null || !Container.ListInstance[CurrentPage].CanGoNextItem())
+            return;
+
+        if (CurrentPage + 1 >= Container.ListItems.Count)
+        {
+            Close();
+            return;
+        }
+        Container.ListInstance[CurrentPage].Hide();
+        ShowPage(CurrentPage + 1);
+    }
+
+    private void Close()
+    {
+        if (Container == null)
+            return;
+
+        Container.ListInstance[CurrentPage].Hide();
+        // Each SetPageNumber(n) flips dots n-1 and n, so going down from the current page to 0
+        // turns off only the lit dot.
+        for (int page = CurrentPage; page >= 0; page--)
+            Paginator.SetPageNumber(page);
+        Paginator.SetActive(false);
+        Container = null;
+        CurrentPage = -1;
+    }
+}
