@@ -17,14 +17,6 @@ public class VideoStreamWayPoint : MonoBehaviour
             Player.Play();
     }
 
-    /// <summary>
-    /// For the page's play button.
-    /// </summary>
-    public void Play()
-    {
-        Player.Play();
-    }
-
     public void Stop()
     {
         Player.Stop();

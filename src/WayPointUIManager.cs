@@ -60,7 +60,16 @@ public class WayPointUIManager : MonoBehaviour
         }
         StopAllCoroutines();
         Close();
-        StartCoroutine(ShowWayPoint(BuildContainer(waypoint)));
+
+        Container = BuildContainer(waypoint);
+        if (Container.ListItems.Count == 0)
+        {
+            Container = null;
+            return;
+        }
+        Paginator.SetActive(Container.ListItems.Count > 1);
+        Paginator.SetTotalPageNumber(Container.ListItems.Count);
+        ShowPage(0);
     }
 
     private WayPointContainer BuildContainer(Waypoint waypoint)
@@ -120,36 +129,39 @@ public class WayPointUIManager : MonoBehaviour
         return item;
     }
 
-    private IEnumerator ShowWayPoint(WayPointContainer container)
-    {
-        // Sounds are read from their local files before the pages open.
-        foreach (WayPointItem item in container.ListItems.Where(i => i.Type == WayPointType.AUDIO))
-        {
-            string path = item.Media.GetLocalPath();
-            UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip("file://" + path,
-                path.ToLower().EndsWith(".wav") ? AudioType.WAV : path.ToLower().EndsWith(".ogg") ? AudioType.OGGVORBIS : AudioType.MPEG);
-            yield return request.SendWebRequest();
-            if (!request.isNetworkError && !request.isHttpError)
-                item.Audio = DownloadHandlerAudioClip.GetContent(request);
-        }
-
-        if (container.ListItems.Count == 0)
-            yield break;
-
-        Container = container;
-        Paginator.SetActive(container.ListItems.Count > 1);
-        Paginator.SetTotalPageNumber(container.ListItems.Count);
-        ShowPage(0);
-    }
-
     private void ShowPage(int page)
     {
         CurrentPage = page;
+        WayPointItem item = Container.ListItems[page];
         WayPointBehaviour behaviour = Container.ListInstance[page];
-        behaviour.SetupWayPointItem(Container.ListItems[page]);
+        behaviour.SetupWayPointItem(item);
         behaviour.PrepareToBeSeen();
         behaviour.Show();
         Paginator.SetPageNumber(page);
+
+        if (item.Type == WayPointType.AUDIO && item.Audio == null)
+            StartCoroutine(LoadAudio(item, behaviour));
+    }
+
+    /// <summary>
+    /// Reads the sound from its local file, then sets the page up again if it is still shown.
+    /// </summary>
+    private IEnumerator LoadAudio(WayPointItem item, WayPointBehaviour behaviour)
+    {
+        string path = item.Media.GetLocalPath();
+        string lower = path.ToLower();
+        UnityWebRequest request = UnityWebRequestMultimedia.GetAudioClip("file://" + path,
+            lower.EndsWith(".wav") ? AudioType.WAV : lower.EndsWith(".ogg") ? AudioType.OGGVORBIS : AudioType.MPEG);
+        yield return request.SendWebRequest();
+
+        if (request.isNetworkError || request.isHttpError)
+        {
+            Debug.LogError("Cannot read sound " + path + ": " + request.error);
+            yield break;
+        }
+        item.Audio = DownloadHandlerAudioClip.GetContent(request);
+        if (Container != null && Container.ListItems[CurrentPage] == item)
+            behaviour.SetupWayPointItem(item);
     }
 
     /// <summary>
