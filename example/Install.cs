@@ -38,7 +38,7 @@ static class Install
 
         Media FileMedia(JToken m, string prefix)
         {
-            var media = new Media { Name = (string)m["name"], Description = (string)m["description"], Type = (int?)m["type"] ?? 0, IsLoaded = true };
+            var media = new Media { Name = (string)m["name"] ?? (string)m["file"], Description = (string)m["description"], Type = (int?)m["type"] ?? 0, IsLoaded = true };
             string name = (string)m["file"];
             if (name != null)
             {

@@ -88,16 +88,22 @@ static class Program
         return 0;
     }
 
-    /// <summary>A root by name (inactive ones too), then the rest of the path below it.</summary>
+    /// <summary>A root by name (inactive ones too), then children by name; "Name[2]" is the second of that name.</summary>
     static GameObject Find(string path)
     {
-        int slash = path.IndexOf('/');
-        string root = slash < 0 ? path : path.Substring(0, slash);
-        GameObject g = GameObject.Find("/" + root) ?? Scenes.Roots.LastOrDefault(r => r != null && r.name == root);
-        if (g == null || slash < 0) return g;
-        Transform t = g.transform.Find(path.Substring(slash + 1));
-        return t == null ? null : t.gameObject;
+        string[] parts = path.Split('/');
+        GameObject g = GameObject.Find("/" + parts[0]) ?? Scenes.Roots.LastOrDefault(r => r != null && r.name == parts[0]);
+        for (int i = 1; i < parts.Length && g != null; i++)
+        {
+            string name = parts[i];
+            int n = 1, open = name.LastIndexOf('[');
+            if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out n)) name = name.Substring(0, open);
+            g = g.transform.Cast<Transform>().Where(c => c.name == name).Skip(n - 1).FirstOrDefault()?.gameObject;
+        }
+        return g;
     }
+
+    static string Below(Transform t, Transform top) => t.parent == null || t.parent == top ? t.name : Below(t.parent, top) + "/" + t.name;
 
     /// <summary>The screen's texts and images, then what the camera sees drawn on each tracked target.</summary>
     static void Print()
@@ -106,7 +112,7 @@ static class Program
         Console.WriteLine(StandIn.Screen());
         foreach (var pair in Scenes.Targets.Where(p => p.Value != null && p.Value.CurrentStatus >= TrackableBehaviour.Status.DETECTED))
         {
-            var shown = pair.Value.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => r.name).ToList();
+            var shown = pair.Value.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => Below(r.transform, pair.Value.transform)).ToList();
             Console.WriteLine("(camera on " + pair.Key + ": " + (shown.Count == 0 ? "nothing drawn" : string.Join(", ", shown)) + ")");
         }
         Console.WriteLine();

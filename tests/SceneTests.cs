@@ -83,9 +83,9 @@ public class SceneTests : GameTest
         m.Show();
         Assert.Equal("Profile", StandIn.Screen());
         StandIn.Tap(back.gameObject);
-        Assert.True(canvas.enabled && StandIn.Screen() == "");
+        Assert.True(canvas.enabled);
         StandIn.Wait(0.4f);
-        Assert.False(canvas.enabled);
+        Assert.True(!canvas.enabled && !panel.gameObject.activeSelf);
 
         var main = Make<CanvasAnimationBehaviour>("Container", m.gameObject);
         main.Show();
@@ -118,10 +118,12 @@ public class SceneTests : GameTest
         Assert.Equal("FlashOn\nCameraOn", StandIn.Screen());
         flip.Toggle();
         flash.Toggle();
+        StandIn.Wait(0.4f);
         Assert.Equal("FlashOff\nCameraOff", StandIn.Screen());
         Assert.True(cam.FlashTorchMode && cam.GetCameraDirection() == CameraDevice.CameraDirection.CAMERA_FRONT);
         flash.Toggle();
         flip.Toggle();
+        StandIn.Wait(0.4f);
         Assert.Equal("FlashOn\nCameraOn", StandIn.Screen());
         Assert.True(!cam.FlashTorchMode && cam.GetCameraDirection() == CameraDevice.CameraDirection.CAMERA_BACK);
     }

@@ -1,20 +1,48 @@
-// Stands in for the asset-store "EasyTween" UI tween script. Nothing moves: the tween's state is
-// whether its object (rectTransform's, else this one's) is active. Opening shows it and closing
-// hides it, both at once; the duration is only reported to callers that wait for it.
+// Stands in for the asset-store "EasyTween" UI tween script. Nothing moves: opening shows the
+// tween's object (rectTransform's, else this one's) at once, closing hides it when the closing
+// animation's duration has passed. A tween starts open when its object is active, unless
+// startClosed: then it starts closed, and hides its object at the end of its first frame, after the
+// scene's other Starts have found it.
+using System.Collections;
 using UnityEngine;
 
 public class EasyTween : MonoBehaviour
 {
     public RectTransform rectTransform;
     public float animationDuration = 0.3f;
+    public bool startClosed;
+
+    private bool? opened;
 
     private GameObject Target { get { return rectTransform != null ? rectTransform.gameObject : gameObject; } }
 
-    public void OpenCloseObjectAnimation() { Target.SetActive(!Target.activeSelf); }
+    IEnumerator Start()
+    {
+        if (!startClosed)
+            yield break;
+        yield return new WaitForEndOfFrame();
+        if (!IsObjectOpened())
+            Target.SetActive(false);
+    }
 
-    public void ChangeSetState(bool opened) { Target.SetActive(opened); }
+    public void OpenCloseObjectAnimation() { ChangeSetState(!IsObjectOpened()); }
 
-    public bool IsObjectOpened() { return Target.activeSelf; }
+    public void ChangeSetState(bool open)
+    {
+        opened = open;
+        if (open)
+            Target.SetActive(true);
+        else
+            Invoke("HideClosed", animationDuration);
+    }
+
+    void HideClosed()
+    {
+        if (!IsObjectOpened())
+            Target.SetActive(false);
+    }
+
+    public bool IsObjectOpened() { return opened ?? (Target.activeSelf && !startClosed); }
 
     public float GetAnimationDuration() { return animationDuration; }
 }

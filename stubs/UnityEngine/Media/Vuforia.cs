@@ -1,5 +1,5 @@
-// Stands in for Vuforia's API (TrackableBehaviour, ITrackableEventHandler, TrackerManager,
-// StateManager, CameraDevice). There is no camera: the host says what the camera sees with
+// Stands in for Vuforia's API (TrackableBehaviour, ITrackableEventHandler, DefaultTrackableEventHandler,
+// TrackerManager, StateManager, CameraDevice). There is no camera: the host says what the camera sees with
 // TrackableBehaviour.SetStatus, and CameraDevice only remembers what it was told.
 using System.Collections.Generic;
 using System.Linq;
@@ -45,6 +45,25 @@ namespace Vuforia
             Status previous = CurrentStatus;
             CurrentStatus = status;
             foreach (ITrackableEventHandler h in Handlers.ToList()) h.OnTrackableStateChanged(previous, status);
+        }
+    }
+
+    // Vuforia's default handler of an image target: the renderers, colliders and canvases under the
+    // target are on while the camera sees it, off otherwise.
+    public class DefaultTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
+    {
+        void Start()
+        {
+            TrackableBehaviour target = GetComponent<TrackableBehaviour>();
+            if (target) target.RegisterTrackableEventHandler(this);
+        }
+
+        public void OnTrackableStateChanged(TrackableBehaviour.Status previousStatus, TrackableBehaviour.Status newStatus)
+        {
+            bool seen = newStatus >= TrackableBehaviour.Status.DETECTED;
+            foreach (Renderer r in GetComponentsInChildren<Renderer>(true)) r.enabled = seen;
+            foreach (Collider c in GetComponentsInChildren<Collider>(true)) c.enabled = seen;
+            foreach (Canvas c in GetComponentsInChildren<Canvas>(true)) c.enabled = seen;
         }
     }
 
