@@ -14,7 +14,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Shared by the data tests: listeners that note what they hear, request and file helpers.</summary>
+/// <summary>Shared by the data tests: listeners that note what they hear, request and form helpers.</summary>
 public abstract class DataTest : GameTest, OnVisitorChangeListener, OnEventChangeListener
 {
     protected readonly List<string> Heard = new List<string>();
@@ -99,11 +99,10 @@ public class DataVisitorTests : DataTest
         Assert.Null(VisitorManager.GetInstance().CurrentVisitor);
     }
 
-    [Fact] // Job 17: AddScore sends and saves the score, and adds nothing once the game is finished
+    [Fact] // Job 17: AddScore sends and saves the score, nothing once the game is finished (bubble's Start not needed: off)
     public void AddScoreSentAndSavedUntilFinished()
     {
         Visitor v = Register();
-        // AddScore only shows the bubble; its Start (bubble texts, event) is not needed, so it stays off.
         Make<ScoreUIManager>("Bubble-Score", null, ("Animation", Make<EasyTween>("Tween"))).enabled = false;
         Make<ScoreEffectManager>("Effect", null, ("Text", Make<Text>("Plus")));
         VisitorManager.GetInstance().AddScore(500);
@@ -264,7 +263,7 @@ public class DataApiTests : DataTest
         return m.ToArray();
     }
 
-    [Fact] // Job 20 and the mended fault: API_URL_PROTOCOL (file:// here) is what a scheme-less GET, texture and audio request use
+    [Fact] // Job 20 and the mended fault: API_URL_PROTOCOL goes before a scheme-less url: GET, texture, audio (file://), POST (the server)
     public void ProtocolReachesTheWire()
     {
         string png = Path.Combine(StandIn.PersistentDataPath, "a.png"), wav = Path.Combine(StandIn.PersistentDataPath, "a.wav");
@@ -276,6 +275,9 @@ public class DataApiTests : DataTest
             Assert.Equal(File.ReadAllBytes(png), Run(APIRequest.GetBytesRequest(png)).Bytes);
             Assert.Equal(3, Run(APIRequest.GetTextureRequest(png)).Texture.width);
             Assert.Equal(0.5f, Run(APIRequest.GetAudioRequest(wav)).Audio.length);
+            AppConstants.API_URL_PROTOCOL = "http://" + Server.Url;
+            Run(APIRequest.PostRequest("waypoints/upgrade_scan_count/8", Form("journey_line", "0")));
+            Assert.Equal(1, Server.ScanCounts[8]);
         }
         finally { AppConstants.API_URL_PROTOCOL = "http://"; }
     }
