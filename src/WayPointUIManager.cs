@@ -134,9 +134,10 @@ public class WayPointUIManager : MonoBehaviour
         CurrentPage = page;
         WayPointItem item = Container.ListItems[page];
         WayPointBehaviour behaviour = Container.ListInstance[page];
+        // Shown first: a closed page is inactive, and its setup looks for objects inside it.
+        behaviour.Show();
         behaviour.SetupWayPointItem(item);
         behaviour.PrepareToBeSeen();
-        behaviour.Show();
         Paginator.SetPageNumber(page);
 
         if (item.Type == WayPointType.AUDIO && item.Audio == null)
