@@ -64,8 +64,7 @@ static class Install
         foreach (JToken w in json["waypoints"])
         {
             int number = (int)w["number"];
-            var waypoint = new Waypoint { Id = (int)w["id"], IsUnlocked = (bool?)w["unlocked"] ?? false };
-            if (waypoint.IsUnlocked) waypoint.UnlockDate = DateTime.Now;
+            var waypoint = new Waypoint { Id = (int)w["id"] };
             WaypointContent c = waypoint.Content;
             c.Id = waypoint.Id;
             c.Number = number;

@@ -5,7 +5,7 @@
 //
 //   dotnet run --project example/Example.csproj -- [--data DIR] [--event FILE] [--name NAME] [--scene NAME]
 //
-// Typed lines: tap <path> | back | show <marker> | hide <marker> | wait <seconds> | screen | quit
+// Typed lines: tap <path> | back | show <marker> | hide <marker> | wait <seconds> | scene <name> | screen | quit
 // (a path starts at a root object: "CanvasMain/Container/Buttons/MarkersButton"; "#" starts a comment).
 using System;
 using System.Globalization;
@@ -77,10 +77,14 @@ static class Program
                 case "wait":
                     if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) StandIn.Wait(seconds);
                     break;
+                case "scene":
+                    if (!StandIn.Scenes.ContainsKey(arg)) Console.WriteLine("(no scene " + arg + ")");
+                    else { SceneManager.LoadScene(arg); StandIn.Wait(1); }
+                    break;
                 case "screen": break;
                 case "quit": return 0;
                 default:
-                    Console.WriteLine("(commands: tap <path>, back, show <marker>, hide <marker>, wait <seconds>, screen, quit)");
+                    Console.WriteLine("(commands: tap <path>, back, show <marker>, hide <marker>, wait <seconds>, scene <name>, screen, quit)");
                     continue;
             }
             Print();
@@ -112,7 +116,8 @@ static class Program
         Console.WriteLine(StandIn.Screen());
         foreach (var pair in Scenes.Targets.Where(p => p.Value != null && p.Value.CurrentStatus >= TrackableBehaviour.Status.DETECTED))
         {
-            var shown = pair.Value.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => Below(r.transform, pair.Value.transform)).ToList();
+            var shown = pair.Value.GetComponentsInChildren<Renderer>().Where(r => r.enabled).Select(r => Below(r.transform, pair.Value.transform)
+                + (r.sharedMaterial?.mainTexture is Texture t ? " [" + (string.IsNullOrEmpty(t.name) ? "" : t.name + " ") + t.width + "x" + t.height + "]" : "")).ToList();
             Console.WriteLine("(camera on " + pair.Key + ": " + (shown.Count == 0 ? "nothing drawn" : string.Join(", ", shown)) + ")");
         }
         Console.WriteLine();

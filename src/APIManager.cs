@@ -141,6 +141,7 @@ public class APIManager : MonoBehaviour
     /// </summary>
     public void AddWaypointScan(int WaypointId)
     {
+        if (Line == null) return;
         Post(API_WAYPOINT_SCAN_UPDATE + WaypointId, LineForm(), null);
     }
 
@@ -187,7 +188,7 @@ public class APIManager : MonoBehaviour
     private static WWWForm LineForm()
     {
         WWWForm Form = new WWWForm();
-        Form.AddField("journey_line", (Line == null ? 0 : Line.Id).ToString());
+        Form.AddField("journey_line", Line.Id.ToString());
         return Form;
     }
 

@@ -59,7 +59,8 @@ public class Checkbox : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps the html colour; apply repaints the box's graphics with it at once.
+    /// With apply, repaints the box's graphics with the html colour; without it, or with a colour
+    /// that does not parse, does nothing.
     /// </summary>
     public void SetColorSelect(string htmlColor, bool apply)
     {

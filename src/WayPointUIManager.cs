@@ -28,6 +28,8 @@ public class WayPointUIManager : MonoBehaviour
 
     private WayPointContainer Container;
     private int CurrentPage = -1;
+    // Whether the open pages were shown by a scan.
+    private bool Scanned;
 
     private void Awake()
     {
@@ -52,6 +54,21 @@ public class WayPointUIManager : MonoBehaviour
     /// </summary>
     public void ShowWayPointFromMenu(int number)
     {
+        ShowWayPoint(number, false);
+    }
+
+    /// <summary>
+    /// The pages of a scanned waypoint, unless they are open already. Passing the last one (at
+    /// once when there is none) unlocks a still locked waypoint and scores the scan.
+    /// </summary>
+    public void ShowWayPointFromScan(int number)
+    {
+        if (Container == null || Container.Id != number)
+            ShowWayPoint(number, true);
+    }
+
+    private void ShowWayPoint(int number, bool scanned)
+    {
         Waypoint waypoint = WaypointManager.GetInstance().Get(number);
         if (waypoint == null)
         {
@@ -62,9 +79,12 @@ public class WayPointUIManager : MonoBehaviour
         Close();
 
         Container = BuildContainer(waypoint);
+        Scanned = scanned;
         if (Container.ListItems.Count == 0)
         {
             Container = null;
+            if (scanned)
+                UnlockScanned(number);
             return;
         }
         Paginator.SetActive(Container.ListItems.Count > 1);
@@ -95,6 +115,8 @@ public class WayPointUIManager : MonoBehaviour
         foreach (Question question in waypoint.Content.GetAllQuestions())
         {
             WayPointItem item = AddItem(container, waypoint, WayPointType.QUESTION);
+            if (item == null)
+                continue;
             item.IdQuestion = question.Id;
             item.Question = question.Content;
             item.Text = question.Comment; // shown once answered
@@ -175,11 +197,24 @@ public class WayPointUIManager : MonoBehaviour
 
         if (CurrentPage + 1 >= Container.ListItems.Count)
         {
+            int number = Container.Id;
             Close();
+            if (Scanned)
+                UnlockScanned(number);
             return;
         }
         Container.ListInstance[CurrentPage].Hide();
         ShowPage(CurrentPage + 1);
+    }
+
+    // Scored before the unlock: the unlock of the last waypoint finishes the game, and a
+    // finished game takes no more points.
+    private void UnlockScanned(int number)
+    {
+        if (WaypointManager.GetInstance().IsUnlocked(number))
+            return;
+        VisitorManager.GetInstance().AddScore(AppConstants.SCORE_DOING_SCAN);
+        WaypointManager.GetInstance().UnlockWaypoint(number);
     }
 
     private void Close()

@@ -180,11 +180,9 @@ public class WaypointManager
                 FileStream.Close();
                 Waypoints = Data;
 
-                Waypoints.OrderBy((key) => key.Key);
-
-                // Takes the last unlocked entry from the leading run of unlocked ones in
-                // enumeration order and stops at the first locked one.
-                foreach (KeyValuePair<int, Waypoint> pair in Data)
+                // Takes the last unlocked entry from the leading run of unlocked ones by number
+                // and stops at the first locked one.
+                foreach (KeyValuePair<int, Waypoint> pair in Data.OrderBy((key) => key.Key))
                 {
                     if (pair.Value.IsUnlocked)
                         LastWaypointUnlocked = pair.Value;

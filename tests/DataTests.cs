@@ -165,11 +165,11 @@ public class DataWaypointTests : DataTest
         Assert.False(File.Exists(AppConstants.ENTITY_WAYPOINT_FILE));
     }
 
-    [Fact] // Jobs 18-19: unlock saved, scans and answers reach the server, in-sequence rule, game finished when all unlocked
+    [Fact] // Jobs 18-19: unlock saved (last unlocked found by number on reload), scans and answers reach the server, in-sequence rule, game finished when all unlocked
     public void UnlockInSequenceFinishesEvent()
     {
         Visitor v = Register();
-        for (int i = 1; i <= 3; i++) AddWaypoint(i);
+        for (int i = 3; i >= 1; i--) AddWaypoint(i); // out of order: the reload walks them by number
         WaypointManager wm = WaypointManager.GetInstance();
         EventManager.GetInstance().AddEventListener(this);
         Assert.Equal((true, false), (wm.IsWaypointInSequence(1), wm.IsWaypointInSequence(2)));

@@ -6,7 +6,9 @@ using System.Text;
 using PolyToolkit;
 using UnityEngine;
 using UnityEngine.UI;
+using Vuforia;
 using Xunit;
+using Status = Vuforia.TrackableBehaviour.Status;
 
 /// <summary>Jobs 4-8, 12 and 15: the menus, waypoint pages, AR content and lists in small scenes.</summary>
 public class UiTests : GameTest
@@ -120,6 +122,22 @@ public class UiTests : GameTest
         return p;
     }
 
+    static WayPointBehaviour QuestionPage(out Checkbox[] box)
+    {
+        WayPointBehaviour q = Page(WayPointType.QUESTION);
+        Set(q, "Question", Txt(q.gameObject, "Q"));
+        box = Enumerable.Range(0, 4).Select(i =>
+        {
+            Checkbox b = Make<Button>("Box" + i, q.gameObject).gameObject.AddComponent<Checkbox>();
+            Set(b, "Label", Txt(b.gameObject));
+            Set(b, "Colored", new Graphic[] { Img(b.gameObject) });
+            Set(b, "CheckMark", Go("Tick", b.gameObject));
+            return b;
+        }).ToArray();
+        Set(q, "Answers", box);
+        return q;
+    }
+
     /// <summary>Job 4: the event's logo and score, AddScore's "+ 500" and refresh, auto-hide restarted by a new score.</summary>
     [Fact]
     public void ScoreBubbleShowsLogoScoreEffectAndHides()
@@ -219,17 +237,7 @@ public class UiTests : GameTest
         w.Content.AddQuestion(Q(8, "2+2?", "Four", ("4", true, 1), ("5", false, 2)));
         Starter();
         Bubble();
-        WayPointBehaviour q = Page(WayPointType.QUESTION);
-        Set(q, "Question", Txt(q.gameObject, "Q"));
-        Checkbox[] box = Enumerable.Range(0, 4).Select(i =>
-        {
-            Checkbox b = Make<Button>("Box" + i, q.gameObject).gameObject.AddComponent<Checkbox>();
-            Set(b, "Label", Txt(b.gameObject));
-            Set(b, "Colored", new Graphic[] { Img(b.gameObject) });
-            Set(b, "CheckMark", Go("Tick", b.gameObject));
-            return b;
-        }).ToArray();
-        Set(q, "Answers", box);
+        WayPointBehaviour q = QuestionPage(out Checkbox[] box);
         WayPointUIManager pages = Pages(q);
         Ready();
         string State() => string.Join(" ", box.Take(2).Select(b => (b.IsChecked() ? "x" : "") + (b.GetComponent<Button>().interactable ? "" : "!") + Hex(b.GetComponentInChildren<Image>())));
@@ -266,6 +274,42 @@ public class UiTests : GameTest
         Assert.False(q.gameObject.activeSelf);
         Assert.Equal(500, v.VisitorData.Score);
         Assert.Equal(2, Server.Answers.Count);
+        Assert.Empty(StandIn.Errors);
+    }
+
+    /// <summary>Job 13: a tracked point shows its content and opens its locked waypoint's pages once; passing them unlocks, saves and scores the scan.</summary>
+    [Fact]
+    public void ScannedPointOpensPagesThenUnlocks()
+    {
+        Visitor v = Register();
+        AddWaypoint(2).Content.AddQuestion(Q(7, "Capital?", "Paris it is", ("Paris", true, 1), ("Lyon", false, 2)));
+        Starter();
+        Bubble();
+        WayPointBehaviour q = QuestionPage(out Checkbox[] box);
+        Pages(q);
+        var target = Make<TrackableBehaviour>("ImageTarget-2", null, ("mTrackableName", "point-2"));
+        target.gameObject.AddComponent<TrackerMarker>();
+        Renderer cube = Make<MeshRenderer>("Cube", target.gameObject);
+        Make<ArMediaLoader>("Ar", null, ("markers", new List<GameObject> { target.gameObject }));
+        Ready();
+        Assert.False(cube.enabled);
+
+        target.SetStatus(Status.TRACKED);
+        Assert.True(cube.enabled && q.gameObject.activeSelf);
+        StandIn.Tap(box[0].gameObject);
+        target.SetStatus(Status.NO_POSE);
+        Assert.False(cube.enabled);
+        target.SetStatus(Status.TRACKED);
+        Assert.True(box[0].IsChecked());
+        q.GoNext();
+        Assert.False(WaypointManager.GetInstance().IsUnlocked(2));
+        q.GoNext();
+        Assert.Equal(600, v.VisitorData.Score);
+        WaypointManager.Reset();
+        WaypointManager.GetInstance().LoadWaypoints();
+        Assert.True(WaypointManager.GetInstance().IsUnlocked(2));
+        RunUntil(() => Server.ScanCounts.GetValueOrDefault(102) == 1 && Server.Answers.Count == 1);
+        Assert.Equal((v.VisitorData.Id, 102, 70), Server.Answers[0]);
         Assert.Empty(StandIn.Errors);
     }
 
@@ -320,7 +364,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 7: audio length and play/pause, local video, YouTube link label and icon, image, and the page dots along the pages.</summary>
+    /// <summary>Job 7: audio length and play/pause, local video, YouTube link label and icon, image, and the page dots along the pages; a question without its page is skipped.</summary>
     [Fact]
     public void PagesPlayAudioShowLinkAndImageWithDots()
     {
@@ -332,6 +376,7 @@ public class UiTests : GameTest
         link.SetWebPath("https://youtu.be/abc");
         w.Content.AddContentMedia(link);
         w.Content.AddContentMedia(Med("Poster", AppConstants.CONTENT_TYPE_IMAGE, ".png", Png(4, 2, Color.blue)));
+        w.Content.AddQuestion(Q(9, "Skipped?", "", ("No question page here", true, 1)));
         WayPointBehaviour a = Page(WayPointType.AUDIO), v = Page(WayPointType.VIDEO), l = Page(WayPointType.LINK), i = Page(WayPointType.IMAGE);
         var player = Make<AudioStreamBehaviour>("Player", a.gameObject);
         AudioSource source = player.gameObject.AddComponent<AudioSource>();
@@ -398,7 +443,7 @@ public class UiTests : GameTest
         Assert.Equal(low, Zoom(map.ZoomOut));
     }
 
-    /// <summary>Job 12: image, 300x200 GIF (wide quad), OBJ and Poly assets under the markers, hidden, turning, light by marker type; MarkerLoader on LOADED.</summary>
+    /// <summary>Job 12: image, 300x200 GIF scaled 0.1 wide by 0.0667 in z, OBJ and Poly assets under the markers, hidden, turning, light by marker type; MarkerLoader on LOADED.</summary>
     [Fact]
     public void ArMediaLoaderPlacesContentHiddenAndPicksLight()
     {
