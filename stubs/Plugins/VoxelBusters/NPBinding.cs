@@ -24,12 +24,9 @@ namespace VoxelBusters.NativePlugins
 
     public class MediaLibrary
     {
-        // The gallery's folder; null means Application.persistentDataPath + "/Gallery".
-        public string GalleryFolder;
-
         public void SaveImageToGallery(byte[] image, Action<bool> onCompletion)
         {
-            string dir = GalleryFolder ?? Application.persistentDataPath + "/Gallery";
+            string dir = Application.persistentDataPath + "/Gallery";
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, "IMG_" + Directory.GetFiles(dir).Length.ToString("D4") + ".jpg");
             File.WriteAllBytes(file, image);
@@ -46,11 +43,8 @@ namespace VoxelBusters.NativePlugins
 
     public class Sharing
     {
-        public SocialShareSheet LastShown { get; private set; }
-
         public void ShowView(SocialShareSheet sheet, Action<eShareResult> onCompletion)
         {
-            LastShown = sheet;
             Debug.Log("Share sheet: " + sheet.Text + (sheet.ImagePath != null ? " [" + sheet.ImagePath + "]" : ""));
             if (onCompletion != null) onCompletion(eShareResult.CLOSED);
         }

@@ -33,7 +33,7 @@ namespace UnityEngine
         public static void Tap(GameObject target)
         {
             Loop.tap = Physics.lastTap = target;
-            Input.down = Input.held = true;
+            Input.down = true;
             Input.mousePosition = new Vector3(ScreenWidth / 2f, ScreenHeight / 2f, 0);
             Frame();
         }
@@ -378,8 +378,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
         protected internal void Finish() { isDone = true; progress = 1; completed?.Invoke(this); }
     }
@@ -388,18 +386,16 @@ namespace UnityEngine
     {
         public static float time => (float)Loop.now;
         public static float deltaTime => Loop.dt;
-        public static float unscaledDeltaTime => Loop.dt;
     }
 
     public static class Input
     {
-        internal static bool down, held;
+        internal static bool down;
         internal static readonly HashSet<string> buttons = new HashSet<string>();
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetButtonDown(string buttonName) => buttons.Contains(buttonName);
-        internal static void Clear() { down = held = false; buttons.Clear(); }
+        internal static void Clear() { down = false; buttons.Clear(); }
     }
 
     public static class Screen
@@ -416,7 +412,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; }
         internal Scene(string name) { this.name = name; }
-        public bool isLoaded => name != null;
     }
     public static class SceneManager
     {

@@ -40,12 +40,7 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         static T Get<T>(string key, T fallback) => prefs.TryGetValue(key, out var v) && v is T t ? t : fallback;
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static void SetInt(string key, int value) => prefs[key] = value;
-        public static void SetString(string key, string value) => prefs[key] = value;
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteAll() => prefs.Clear();
-        public static void Save() { }
     }
 
     public static class Resources
@@ -77,8 +72,6 @@ namespace UnityEngine
             }
         }
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new Fields(), ObjectCreationHandling = ObjectCreationHandling.Replace };
-        public static string ToJson(object obj, bool prettyPrint = false) =>
-            obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
     }
 
@@ -94,7 +87,6 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct RaycastHit
@@ -145,16 +137,12 @@ namespace UnityEngine.Events
     {
         UnityAction calls;
         public void AddListener(UnityAction call) => calls += call;
-        public void RemoveListener(UnityAction call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
         public void Invoke() => calls?.Invoke();
     }
     public class UnityEvent<T0> : UnityEventBase
     {
         UnityAction<T0> calls;
         public void AddListener(UnityAction<T0> call) => calls += call;
-        public void RemoveListener(UnityAction<T0> call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
         public void Invoke(T0 arg0) => calls?.Invoke(arg0);
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal bool destroyed;
         string objName;
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
         public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && destroyed);
         public override int GetHashCode() => id;
@@ -88,15 +87,9 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Loop.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Loop.routines) if (c.owner == this && c.stack.Count > 0 && c.stack.Last() == routine) c.done = true; }
         public void StopAllCoroutines() => Loop.StopCoroutines(this);
 
         public void Invoke(string methodName, float time) => Loop.invokes.Add(new Loop.Pending { target = this, method = methodName, due = Loop.now + time });
-        public void CancelInvoke() => Loop.invokes.RemoveAll(p => p.target == this);
-        public void CancelInvoke(string methodName) => Loop.invokes.RemoveAll(p => p.target == this && p.method == methodName);
-        public bool IsInvoking(string methodName) => Loop.invokes.Any(p => p.target == this && p.method == methodName);
-        public bool IsInvoking() => Loop.invokes.Any(p => p.target == this);
     }
 
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
@@ -231,10 +224,6 @@ namespace UnityEngine
     public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {

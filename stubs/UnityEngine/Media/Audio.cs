@@ -89,7 +89,6 @@ namespace UnityEngine
         public void Play() { Settle(); startedAt = Time.time - (startedAt >= 0 ? 0 : pausedAt); pausedAt = 0; }
         public void Stop() { startedAt = -1f; pausedAt = 0; }
         public void Pause() { if (isPlaying) { pausedAt = time; startedAt = -1f; } }
-        public void UnPause() { if (!isPlaying && pausedAt > 0) Play(); }
     }
 }
 
@@ -101,12 +100,10 @@ namespace UnityEngine.Video
     public class VideoPlayer : Behaviour
     {
         public string url;
-        public VideoSource source = VideoSource.VideoClip;
         bool playing;
 
         public bool isPlaying => playing;
         public void Play() { playing = true; }
-        public void Pause() { playing = false; }
         public void Stop() { playing = false; }
     }
 }

@@ -140,7 +140,6 @@ namespace UnityEngine.Networking
             op.Finish();
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 

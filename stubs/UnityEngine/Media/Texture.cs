@@ -16,7 +16,6 @@ namespace UnityEngine
         protected int w, h;
         public int width => w;
         public int height => h;
-        public FilterMode filterMode = FilterMode.Bilinear;
     }
 
     public class Texture2D : Texture

@@ -37,8 +37,6 @@ namespace Vuforia
             handler.OnTrackableStateChanged(Status.NO_POSE, CurrentStatus);
         }
 
-        public bool UnregisterTrackableEventHandler(ITrackableEventHandler handler) => Handlers.Remove(handler);
-
         // Host only: the camera starts or stops seeing this target.
         public void SetStatus(Status status)
         {
@@ -94,13 +92,12 @@ namespace Vuforia
 
         // Host-visible device state.
         public bool FlashTorchMode { get; private set; }
-        public bool IsStarted { get; private set; } = true;
 
         public bool SetFlashTorchMode(bool on) { FlashTorchMode = on; return true; }
         public CameraDirection GetCameraDirection() => direction;
         public bool Init(CameraDirection cameraDirection) { direction = cameraDirection == CameraDirection.CAMERA_DEFAULT ? CameraDirection.CAMERA_BACK : cameraDirection; return true; }
         public bool Deinit() => true;
-        public bool Start() { IsStarted = true; return true; }
-        public bool Stop() { IsStarted = false; FlashTorchMode = false; return true; }
+        public bool Start() { return true; }
+        public bool Stop() { FlashTorchMode = false; return true; }
     }
 }
