@@ -94,8 +94,6 @@ namespace UnityEngine
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip, Url }
-
     // Nothing is decoded: the player only remembers its url and whether it was told to play.
     public class VideoPlayer : Behaviour
     {
