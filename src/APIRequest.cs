@@ -61,7 +61,7 @@ public class APIRequest
     private void SetUrl(string url)
     {
         Url = url;
-        if (!Url.Contains("https"))
+        if (!Url.StartsWith("http://") && !Url.StartsWith("https://"))
             Url = AppConstants.API_URL_PROTOCOL + Url; // add the protocol for every request
     }
 
@@ -75,14 +75,6 @@ public class APIRequest
         Url = Data.Url;
         Type = Data.Type;
 
-        // A replayed POST only keeps the raw form body, so it is added back as one unnamed binary
-        // field; the original field names are not restored.
-        if (Data.BytesRequested != null)
-        {
-            Form = new WWWForm();
-            Form.AddBinaryData(string.Empty, Data.BytesRequested);
-        }
-
         // Unlike Get and Post, this leaves the request unlaunched even when AutoLaunch is set, so
         // the caller must call Launch.
         switch (Type)
@@ -95,10 +87,14 @@ public class APIRequest
                 break;
             case RequestType.TEXT:
             case RequestType.BINARY:
-                if (Form == null)
+                if (Data.BytesRequested == null)
                     Request = UnityWebRequest.Get(Url);
                 else
-                    Request = UnityWebRequest.Post(Url, Form);
+                {
+                    // A replayed POST sends the stored form body as it was encoded, with its type.
+                    Request = new UnityWebRequest(Url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(Data.BytesRequested));
+                    Request.SetRequestHeader("Content-Type", Data.ContentType);
+                }
                 break;
         }
     }
@@ -115,7 +111,8 @@ public class APIRequest
         {
             Url = Url,
             Type = Type,
-            BytesRequested = Form == null ? null : Form.data
+            BytesRequested = Form == null ? null : Form.data,
+            ContentType = Form == null ? null : Form.headers["Content-Type"]
         };
 
 
@@ -313,9 +310,10 @@ public class APIRequest
         if (AsynOperation.webRequest.isNetworkError || AsynOperation.webRequest.isHttpError)
         {
             IsError = true;
-            // Text holds the error message followed by any response body, so on error callers read
-            // the reason from Text, and Bytes, Texture and Audio are left unset.
-            Text = AsynOperation.webRequest.error + (AsynOperation.webRequest.downloadHandler == null ? string.Empty : AsynOperation.webRequest.downloadHandler.text);
+            // Text holds the error message followed by any response body (none for audio, whose
+            // handler has no text), so on error callers read the reason from Text, and Bytes,
+            // Texture and Audio are left unset.
+            Text = AsynOperation.webRequest.error + (AsynOperation.webRequest.downloadHandler == null || Type == RequestType.AUDIO ? string.Empty : AsynOperation.webRequest.downloadHandler.text);
 
             // unity callback event when the resquest is completed with an error
             if (OnCompleted != null)

@@ -190,10 +190,8 @@ public class ArMediaLoader : MonoBehaviour
 
             Vector3 meshCenter = bounds.center;
 
-            // The return leaves the whole method, so the remaining meshes are left untouched as
-            // well.
             if (meshCenter.magnitude < 4)
-                return; //Properly placed already.
+                continue; //Properly placed already.
 
             float maxM = bounds.size.x;
 
@@ -284,11 +282,11 @@ public class ArMediaLoader : MonoBehaviour
             if (deltaSize > 1)
             {
                 float dY = plane.transform.localScale.x * gif.height / gif.width;
-                plane.transform.localScale = new Vector3(plane.transform.localScale.x, plane.transform.localScale.y, dY);
+                plane.transform.localScale = new Vector3(plane.transform.localScale.x, dY, plane.transform.localScale.z);
             }
             else if (deltaSize < 1)
             {
-                float dX = plane.transform.localScale.z * gif.width / gif.height;
+                float dX = plane.transform.localScale.y * gif.width / gif.height;
                 plane.transform.localScale = new Vector3(dX, plane.transform.localScale.y, plane.transform.localScale.z);
             }
 

@@ -26,12 +26,14 @@ public class AudioStreamBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// Example: 125.6 s gives Floor(2.09) = "02" and Round(5.6) = "06", so the result is "02:06".
+    /// Example: 125.6 s rounds to 126, which gives Floor(2.1) = "02" and 126 % 60 = "06", so the
+    /// result is "02:06"; 119.6 s gives "02:00".
     /// </summary>
     string GetFormatedTime(float FullSeconds)
     {
+        FullSeconds = Mathf.Round(FullSeconds);
         string Minutes = string.Format("{0:00}", Mathf.Floor(FullSeconds / 60));
-        string Seconds = string.Format("{0:00}", Mathf.Round(FullSeconds % 60));
+        string Seconds = string.Format("{0:00}", FullSeconds % 60);
 
         return string.Format("{0}:{1}", Minutes, Seconds);
     }

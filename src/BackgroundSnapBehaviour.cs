@@ -30,6 +30,6 @@ public class BackgroundSnapBehaviour : MonoBehaviour
         Right.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, MenuWidth);
 
         Left.localPosition   = new Vector2(-MenuWidth / 2, 0);
-        Right.localPosition  = new Vector2(-MenuWidth / 2, 0);
+        Right.localPosition  = new Vector2(MenuWidth / 2, 0);
     }
 }

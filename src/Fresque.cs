@@ -132,6 +132,7 @@ public class Fresque : MonoBehaviour
 	//clear pictures on the frieze
 	public void Clear()
 	{
+		StopAllCoroutines();
 		foreach (Transform o in transform)
 		{
 			Destroy(o.gameObject);

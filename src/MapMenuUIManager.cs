@@ -73,6 +73,7 @@ public class MapMenuUIManager : MonoBehaviour
             elapsedTime += Time.deltaTime;
             yield return null;
         }
+        MapImage.gameObject.transform.localScale = Final;
     }
 
     private IEnumerator MoveToPivot(Vector2 Start, Vector2 Final, float time)
@@ -89,6 +90,7 @@ public class MapMenuUIManager : MonoBehaviour
 
     private void UpdateMap()
     {
+        StopAllCoroutines();
         StartCoroutine(GoToZoom(MapImage.gameObject.transform.localScale, new Vector2(CurrentZoom, CurrentZoom), TimeZoom));
     }
 

@@ -22,6 +22,8 @@ public class MarkerHelperButtonBehaviour : MonoBehaviour
 
     void SetupMarkerHelp()
     {
+        // Set up once: a later data ready would add a second click listener.
+        EventStarter.GetInstance().OnDataReady -= SetupMarkerHelp;
         gameObject.SetActive(false);
         // A click replays the listed buttons, hides this one and schedules it again.
         mButton.onClick.AddListener(() =>

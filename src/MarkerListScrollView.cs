@@ -67,7 +67,6 @@ public class MarkerListScrollView : MonoBehaviour
         }
 
         // An empty list shows the NoResult message instead of rows.
-        if (itemList.Count == 0)
-            NoResult.SetActive(true);
+        NoResult.SetActive(itemList.Count == 0);
 	}
 }

@@ -10,13 +10,13 @@ using System.Collections.Generic;
 public class MarkerLoader : MonoBehaviour, OnEventChangeListener
 {
     public GameObject[] markers;
+    private bool Loaded = false;
 
     public void GameStatusChanged(int GameStatus)
     {
         if (GameStatus == AppConstants.GAME_STATUS_LOADED)
         {
-            // Loading runs after the 3 s delay and again on every LOADED status. Each run creates
-            // new objects.
+            // Loading runs once, after the 3 s delay or on the first LOADED status with waypoints.
             runMarkerLoading();
         }
     }
@@ -33,12 +33,18 @@ public class MarkerLoader : MonoBehaviour, OnEventChangeListener
     private void runMarkerLoading()
     {
         List<Waypoint> waypoints = WaypointManager.GetInstance().GetAllWaypoint();
+        if (Loaded || waypoints.Count == 0)
+            return;
+        Loaded = true;
         foreach (Waypoint wp in waypoints)
         {
 
             WaypointContent content = wp.Content;
             // Number is 1-based. The index passed on is Number - 1.
             int markerId = content.Number;
+            // Waypoints come by number, so the first one past the markers ends the loading.
+            if (markerId > markers.Length)
+                break;
 
             if (content.GetArMediasCount() > 1)
             {

@@ -341,9 +341,8 @@ public class Media3DInfos
 					// speed at 0.
 					if ((string)m ["modelInfo"] ["infiniteRotation"] ["axe"] == "X" || (string)m ["modelInfo"] ["infiniteRotation"] ["axe"] == "Y" || (string)m ["modelInfo"] ["infiniteRotation"] ["axe"] == "Z") {
 						this.InfiniteRotation = true;
-						// The speed is parsed with the current culture, so a decimal comma or
-						// point can fail depending on the device.
-						this.SpeedRotation = float.Parse ((string)m ["modelInfo"] ["infiniteRotation"] ["speed"]);
+						// The speed is parsed with a decimal point, whatever the device's culture.
+						this.SpeedRotation = float.Parse ((string)m ["modelInfo"] ["infiniteRotation"] ["speed"], System.Globalization.CultureInfo.InvariantCulture);
 
 						if ((string)m ["modelInfo"] ["infiniteRotation"] ["axe"] == "X") {
 							this.AxisRotation = new SerializableVector3 (Vector3.right);

@@ -11,6 +11,7 @@ public class PaginatorWayPointBehaviour : MonoBehaviour
     private GameObject[] GameObjects;
 
     private bool isActived = true;
+    private int LitPage = -1;
 
     /// <summary>
     /// Disabling hides every dot and makes the page setters do nothing until it is re-enabled.
@@ -49,12 +50,12 @@ public class PaginatorWayPointBehaviour : MonoBehaviour
         if (nb >= Animations.Length)
             return; // qq chose de faux
 
-        // Each call flips the previous dot and the current one. Moving forward one page at a time
-        // keeps exactly one dot lit.
-        if (nb > 0) // set previous one as OFF
+        // Each call flips the lit dot off and the current one on, so exactly one dot stays lit.
+        if (LitPage >= 0) // set previous one as OFF
         {
-            Animations[nb - 1].OpenCloseObjectAnimation();
+            Animations[LitPage].OpenCloseObjectAnimation();
         }
         Animations[nb].OpenCloseObjectAnimation();
+        LitPage = nb;
     }
 }

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// What APIRequest keeps of a request so it can be rebuilt later with LoadFromData: the url (with
-/// its protocol), the kind of answer expected and the encoded form body (null for a GET).
+/// its protocol), the kind of answer expected, the encoded form body and its content type (null
+/// for a GET).
 /// </summary>
 [System.Serializable]
 public class RequestData
@@ -15,4 +16,7 @@ public class RequestData
 
     [SerializeField]
     public byte[] BytesRequested { get; set; }
+
+    [SerializeField]
+    public string ContentType { get; set; }
 }

@@ -39,6 +39,7 @@ public class ScheduleScrollListView : MonoBehaviour
         RemoveButtons();
         while (itemList.Count > 0)
             itemList.RemoveAt(0);
+        SelectedDay = null;
     }
 
 	private void RemoveButtons()

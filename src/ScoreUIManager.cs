@@ -97,7 +97,9 @@ public class ScoreUIManager : MonoBehaviour
     void SetupInfos()
     {
         SetLogoScore((ScoreType)EventManager.GetInstance().CurrentEvent.ScoreType);
-        UpdateScore();
+        // With no visitor yet, Update shows the score once one has points.
+        if (VisitorManager.GetInstance().CurrentVisitor != null)
+            UpdateScore();
 
         Initialized = true;
     }

@@ -160,7 +160,7 @@ public class WayPointBehaviour : MonoBehaviour {
         Answer mChosenAnswer = mQuestion.GetCheckedAnswer();
         
 
-        for (int i = 0; i < item.Answers.Count; i++) {
+        for (int i = 0; i < item.Answers.Count && i < Answers.Length; i++) {
             Answers[i].SetLabel(item.Answers[i].Label);
             Answers[i].SetColorSelect(ColoredUI.GetInstance().CurrentColor, true);
 

@@ -223,10 +223,6 @@ public class WayPointUIManager : MonoBehaviour
             return;
 
         Container.ListInstance[CurrentPage].Hide();
-        // Each SetPageNumber(n) flips dots n-1 and n, so going down from the current page to 0
-        // turns off only the lit dot.
-        for (int page = CurrentPage; page >= 0; page--)
-            Paginator.SetPageNumber(page);
         Paginator.SetActive(false);
         Container = null;
         CurrentPage = -1;

@@ -40,10 +40,11 @@ public abstract class DataTest : GameTest, OnVisitorChangeListener, OnEventChang
         return "127.0.0.1:" + port + "/api/";
     }
 
-    protected static WWWForm Form(string field, string value)
+    protected static WWWForm Form(params string[] fieldsAndValues)
     {
         var f = new WWWForm();
-        f.AddField(field, value);
+        for (int i = 0; i < fieldsAndValues.Length; i += 2)
+            f.AddField(fieldsAndValues[i], fieldsAndValues[i + 1]);
         return f;
     }
 }
@@ -251,6 +252,7 @@ public class DataApiTests : DataTest
         Assert.Contains("unknown route", missing.Text);
         APIRequest down = Run(APIRequest.GetRequest(ClosedUrl()));
         Assert.Equal((true, 0L), (down.IsError, down.ResponseCode));
+        Assert.True(Run(APIRequest.GetAudioRequest(Server.Url + "nowhere.wav")).IsError);
     }
 
     static byte[] Wav(int rate, int samples)
@@ -282,14 +284,14 @@ public class DataApiTests : DataTest
         finally { AppConstants.API_URL_PROTOCOL = "http://"; }
     }
 
-    [Fact] // Job 20: a POST replayed from its RequestData reaches the server again
+    [Fact] // Job 20: a POST replayed from its RequestData reaches the server again, with its fields
     public void ReplayFromRequestData()
     {
-        APIRequest first = Run(APIRequest.PostRequest(AppConstants.API_URL + "waypoints/upgrade_scan_count/7", Form("journey_line", "0")));
+        APIRequest first = Run(APIRequest.PostRequest(AppConstants.API_URL + "questions/7", Form("journey_line", "3", "answer", "9")));
         var again = new APIRequest();
         again.LoadFromData(first.Data);
-        Assert.Contains("\"scan_count\":2", Run(again).Text);
-        Assert.Equal(2, Server.ScanCounts[7]);
+        Assert.False(Run(again).IsError);
+        Assert.Equal(new[] { (3, 7, 9), (3, 7, 9) }, Server.Answers);
     }
 }
 
@@ -306,8 +308,11 @@ public class DataModelTests : DataTest
         media.SetWebPath("h.org/a.b/pic.png");
         Assert.Equal("/d/x.png", media.GetLocalPath());
         var info = new Media3DInfos();
-        Assert.True(info.ParseJSON("{\"modelInfo\":{\"name\":\"Chair\",\"position\":{\"x\":1,\"y\":2,\"z\":3},\"markerInfo\":1,\"infiniteRotation\":{\"axe\":\"Y\",\"speed\":\"2\"}}}"));
-        Assert.Equal(("Chair", MarkerPositionType.WALL, 2f, 1f), (info.Name, info.Type, info.SpeedRotation, info.Scale.x));
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR"); // a decimal comma
+        try { Assert.True(info.ParseJSON("{\"modelInfo\":{\"name\":\"Chair\",\"position\":{\"x\":1,\"y\":2,\"z\":3},\"markerInfo\":1,\"infiniteRotation\":{\"axe\":\"Y\",\"speed\":\"2.5\"}}}")); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(("Chair", MarkerPositionType.WALL, 2.5f, 1f), (info.Name, info.Type, info.SpeedRotation, info.Scale.x));
         Assert.True(Near(new Vector3(1, 2, 3), info.Position.ToVector3()) && Near(Vector3.up, info.AxisRotation.ToVector3()) && info.InfiniteRotation);
         Assert.False(new Media3DInfos().ParseJSON("{\"modelInfo\":"));
         Assert.True(Near(new Vector3(90, 0, 0), Media3DInfos.ConvertThreejsEulerToUnity(new Vector3(Mathf.PI / 2, 0, 0))));

@@ -216,12 +216,13 @@ public class SceneTests : GameTest
         ring.localRotation = Quaternion.Euler(90, 0, 0);
         Vector3 f0 = ring.forward;
         var left = Make<Image>("L").rectTransform;
-        Make<BackgroundSnapBehaviour>("Snap", null, ("Left", left), ("Right", Make<Image>("Rt").rectTransform));
+        var right = Make<Image>("Rt").rectTransform;
+        Make<BackgroundSnapBehaviour>("Snap", null, ("Left", left), ("Right", right));
         StandIn.Wait(1);
         Assert.InRange(rot.eulerAngles.y, 19.5f, 20.5f);
         Near(Vector3.forward, ring.up);
         Assert.InRange(Vector3.Dot(f0, ring.forward), 0.9845f, 0.9851f);
-        Assert.True(left.sizeDelta.x == 15 && left.localPosition.x == -7.5f);
+        Assert.True(left.sizeDelta.x == 15 && left.localPosition.x == -7.5f && right.localPosition.x == 7.5f);
 
         var kept = new GameObject("Kept");
         var gone = new GameObject("Gone");

@@ -159,6 +159,20 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
+    /// <summary>Job 4: data ready before any visitor: the bubble waits, then shows the visitor's points.</summary>
+    [Fact]
+    public void ScoreBubbleWaitsForAVisitor()
+    {
+        Starter();
+        Bubble();
+        Ready();
+        Register();
+        VisitorManager.GetInstance().AddScore(500);
+        StandIn.Wait(0.3f);
+        Assert.True(On("[image star]\n500"));
+        Assert.Empty(StandIn.Errors);
+    }
+
     /// <summary>Job 5: the visitor's texts, then reopening asks the server for step data and redraws.</summary>
     [Fact]
     public void ProfileShowsVisitorAndRedrawsOnReopen()
@@ -234,7 +248,7 @@ public class UiTests : GameTest
         Visitor v = Register();
         Waypoint w = AddWaypoint(4);
         w.Content.AddQuestion(Q(7, "Capital?", "Paris it is", ("Lyon", false, 2), ("Paris", true, 1)));
-        w.Content.AddQuestion(Q(8, "2+2?", "Four", ("4", true, 1), ("5", false, 2)));
+        w.Content.AddQuestion(Q(8, "2+2?", "Four", ("4", true, 1), ("5", false, 2), ("6", false, 3), ("7", false, 4), ("8", false, 5)));
         Starter();
         Bubble();
         WayPointBehaviour q = QuestionPage(out Checkbox[] box);
@@ -254,7 +268,7 @@ public class UiTests : GameTest
         RunUntil(() => Server.Answers.Count == 1);
         Assert.Equal((v.VisitorData.Id, 104, 70), Server.Answers[0]);
         q.GoNext();
-        Assert.Equal("Point 4 Next 2+2? 4 5", Show(q));
+        Assert.Equal("Point 4 Next 2+2? 4 5 6 7", Show(q)); // a fifth answer has no box
         Assert.Equal("#2f80ed #2f80ed", State());
         StandIn.Tap(box[0].gameObject);
         q.GoNext();
@@ -274,7 +288,7 @@ public class UiTests : GameTest
         Assert.False(q.gameObject.activeSelf);
         Assert.Equal(500, v.VisitorData.Score);
         Assert.Equal(2, Server.Answers.Count);
-        Assert.Empty(StandIn.Errors);
+        Assert.All(StandIn.Errors, e => Assert.Equal("INVALID number of answer for question", e));
     }
 
     /// <summary>Job 13: a tracked point shows its content and opens its locked waypoint's pages once; passing them unlocks, saves and scores the scan.</summary>
@@ -443,7 +457,7 @@ public class UiTests : GameTest
         Assert.Equal(low, Zoom(map.ZoomOut));
     }
 
-    /// <summary>Job 12: image, 300x200 GIF scaled 0.1 wide by 0.0667 in z, OBJ and Poly assets under the markers, hidden, turning, light by marker type; MarkerLoader on LOADED.</summary>
+    /// <summary>Job 12: image, 300x200 GIF scaled 0.1 wide by 0.0667 high, OBJ and Poly assets under the markers, hidden, turning, light by marker type; MarkerLoader on LOADED, once.</summary>
     [Fact]
     public void ArMediaLoaderPlacesContentHiddenAndPicksLight()
     {
@@ -472,7 +486,7 @@ public class UiTests : GameTest
         Assert.Equal(4, all[0].material.mainTexture.width);
         Vector3 gif = all[1].transform.localScale;
         Assert.Equal(0.1, gif.x, 3);
-        Assert.Equal(0.0667, gif.z, 3);
+        Assert.Equal(0.0667, gif.y, 3);
         Assert.Equal(3, all[2].GetComponent<MeshFilter>().sharedMesh.vertices.Length);
         Transform poly = loader.markers[3].transform.GetChild(0);
         Assert.Equal("PolyObjectParent/Chair", poly.name + "/" + poly.GetChild(0).name);
@@ -485,6 +499,8 @@ public class UiTests : GameTest
         Assert.True(loader.LightFloor.activeSelf && !loader.LightWall.activeSelf);
         Assert.True(simple.markers[0].GetComponentInChildren<Renderer>().enabled);
         Assert.Equal(0.6, simple.markers[2].transform.GetChild(0).localPosition.z, 3);
+        StandIn.Wait(3);
+        Assert.Equal(new[] { 1, 0, 1 }, simple.markers.Select(m => m.transform.childCount)); // the GIF's type 0 loads nothing
         Assert.Empty(StandIn.Errors);
     }
 
@@ -545,5 +561,11 @@ public class UiTests : GameTest
         StandIn.Tap(days.transform.GetChild(1).gameObject);
         Assert.Equal("off LUNDI 6 on MARDI 7", Show(days.transform));
         Assert.Equal("12:00 GARDEN LUNCH Open", Show(list));
+        list.EmptyButtons();
+        list.itemList.Add(Day(8, "9:00", "Hall b", "Quiz"));
+        list.RefreshDisplay();
+        StandIn.Frame();
+        Assert.Equal("on MERCREDI 8", Show(days.transform));
+        Assert.Equal("9:00 HALL B QUIZ Open", Show(list));
     }
 }

@@ -70,11 +70,18 @@ namespace UnityEngine.Networking
         // As Unity, an address with no scheme is taken as http.
         public string url { get { return u; } set { u = value.Contains("://") ? value : "http://" + value; } }
 
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler = null)
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler = null, UploadHandler uploadHandler = null)
         {
             this.url = url;
             this.method = method;
             this.downloadHandler = downloadHandler;
+            body = uploadHandler?.data;
+        }
+
+        // Only Content-Type is kept: the one header the game sets.
+        public void SetRequestHeader(string name, string value)
+        {
+            if (string.Equals(name, "Content-Type", StringComparison.OrdinalIgnoreCase)) contentType = value;
         }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer());
@@ -147,11 +154,21 @@ namespace UnityEngine.Networking
     {
         internal byte[] bytes;
         public byte[] data => bytes;
-        public string text => bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        public virtual string text => bytes == null ? null : Encoding.UTF8.GetString(bytes);
         public void Dispose() { }
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
+
+    public class UploadHandler
+    {
+        public byte[] data { get; protected set; }
+    }
+
+    public sealed class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) { this.data = data; }
+    }
 
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
@@ -178,6 +195,9 @@ namespace UnityEngine.Networking
         AudioClip clip;
 
         public DownloadHandlerAudioClip(string url, AudioType audioType) { this.url = url; type = audioType; }
+
+        // As Unity, an audio handler gives no text.
+        public override string text => throw new NotSupportedException("String access is not supported for audio clips");
 
         public AudioClip audioClip => clip ?? (bytes == null ? null : clip = AudioClip.FromData(bytes, type, Path.GetFileNameWithoutExtension(url)));
 
