@@ -58,7 +58,7 @@ public class DataVisitorTests : DataTest
         RunUntil(() => Heard.Count > n);
     }
 
-    [Fact] // Job 16: register keeps ids, journey line, team and date across a reload; taken name and no server reported
+    [Fact] // Register keeps ids, journey line, team and date across a reload; taken name and no server reported
     public void RegisterSavesAndReportsOutcome()
     {
         VisitorManager.GetInstance().AddVisitorListener(this);
@@ -78,7 +78,7 @@ public class DataVisitorTests : DataTest
         Assert.Single(Server.Lines);
     }
 
-    [Fact] // Job 16: picture URLs from the server kept once; activation code told; clean drops the saved visitor
+    [Fact] // Picture URLs from the server kept once; activation code told; clean drops the saved visitor
     public void PicturesActivationAndClean()
     {
         Register();
@@ -100,7 +100,7 @@ public class DataVisitorTests : DataTest
         Assert.Null(VisitorManager.GetInstance().CurrentVisitor);
     }
 
-    [Fact] // Job 17: AddScore sends and saves the score, nothing once the game is finished (bubble's Start not needed: off)
+    [Fact] // AddScore sends and saves the score, nothing once the game is finished (bubble's Start not needed: off)
     public void AddScoreSentAndSavedUntilFinished()
     {
         Visitor v = Register();
@@ -116,7 +116,7 @@ public class DataVisitorTests : DataTest
         Assert.Equal((500f, 500f, 500f), (v.VisitorData.Score, Server.Lines[0].Score, saved.Score));
     }
 
-    [Fact] // Job 17: the ranking is rebuilt from the server, best first; a visitor's place, the size when absent
+    [Fact] // The ranking is rebuilt from the server, best first; a visitor's place, the size when absent
     public void RankingFromServer()
     {
         Visitor ann = Register("Ann"), bob = Register("Bob");
@@ -148,7 +148,7 @@ public class DataWaypointTests : DataTest
         return WaypointManager.GetInstance();
     }
 
-    [Fact] // Job 18: waypoints and their medias saved and loaded; a file holding a foreign type is refused unbuilt and dropped
+    [Fact] // Waypoints and their medias saved and loaded; a file holding a foreign type is refused unbuilt and dropped
     public void WaypointsSavedLoadedForeignRefused()
     {
         AddWaypoint(2);
@@ -166,7 +166,7 @@ public class DataWaypointTests : DataTest
         Assert.False(File.Exists(AppConstants.ENTITY_WAYPOINT_FILE));
     }
 
-    [Fact] // Jobs 18-19: unlock saved (last unlocked found by number on reload), scans and answers reach the server, in-sequence rule, game finished when all unlocked
+    [Fact] // Unlock saved (last unlocked found by number on reload), scans and answers reach the server, in-sequence rule, game finished when all unlocked
     public void UnlockInSequenceFinishesEvent()
     {
         Visitor v = Register();
@@ -190,7 +190,7 @@ public class DataWaypointTests : DataTest
         Assert.True(saved.Finished);
     }
 
-    [Fact] // Job 19: the event is saved and loaded; listeners hear NOT_AVAILABLE with none, then LOADED, until removed
+    [Fact] // The event is saved and loaded; listeners hear NOT_AVAILABLE with none, then LOADED, until removed
     public void EventSavedLoadedAndTold()
     {
         EventManager em = EventManager.GetInstance();
@@ -215,7 +215,7 @@ public class DataWaypointTests : DataTest
             + EventManager.GetInstance().CurrentEvent?.Name + VisitorManager.GetInstance().CurrentVisitor?.Name;
     }
 
-    [Fact] // Job 3: EventStarter loads waypoints, event and visitor, then raises OnDataReady for Start's subscribers, a frame later
+    [Fact] // EventStarter loads waypoints, event and visitor, then raises OnDataReady for Start's subscribers, a frame later
     public void StarterRaisesDataReadyAfterLoads()
     {
         Register("Ann");
@@ -236,7 +236,7 @@ public class DataWaypointTests : DataTest
 
 public class DataApiTests : DataTest
 {
-    [Fact] // Job 20: POST form, GET bytes and text over the server, progress, HTTP and network errors
+    [Fact] // POST form, GET bytes and text over the server, progress, HTTP and network errors
     public void RequestsFormBytesTextAndErrors()
     {
         APIRequest post = APIRequest.PostRequest(AppConstants.API_URL + "visitors/register", Form("name", "Ann"));
@@ -265,7 +265,7 @@ public class DataApiTests : DataTest
         return m.ToArray();
     }
 
-    [Fact] // Job 20 and the mended fault: API_URL_PROTOCOL goes before a scheme-less url: GET, texture, audio (file://), POST (the server)
+    [Fact] // API_URL_PROTOCOL goes before a scheme-less url: GET, texture, audio (file://), POST (the server)
     public void ProtocolReachesTheWire()
     {
         string png = Path.Combine(StandIn.PersistentDataPath, "a.png"), wav = Path.Combine(StandIn.PersistentDataPath, "a.wav");
@@ -284,7 +284,7 @@ public class DataApiTests : DataTest
         finally { AppConstants.API_URL_PROTOCOL = "http://"; }
     }
 
-    [Fact] // Job 20: a POST replayed from its RequestData reaches the server again, with its fields
+    [Fact] // A POST replayed from its RequestData reaches the server again, with its fields
     public void ReplayFromRequestData()
     {
         APIRequest first = Run(APIRequest.PostRequest(AppConstants.API_URL + "questions/7", Form("journey_line", "3", "answer", "9")));
@@ -299,7 +299,7 @@ public class DataModelTests : DataTest
 {
     static bool Near(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 0.05f;
 
-    [Fact] // Job 21: media typed by web path, local path, 3D infos parsed (bad JSON false), three.js Euler, GIF decoded
+    [Fact] // Media typed by web path, local path, 3D infos parsed (bad JSON false), three.js Euler, GIF decoded
     public void MediaTypingInfosEulerGif()
     {
         Assert.Equal(new[] { ArMediaType.MODEL, ArMediaType.IMAGE, ArMediaType.IMAGE_GIF, ArMediaType.POLY, ArMediaType.UNKNOWN },
@@ -325,7 +325,7 @@ public class DataModelTests : DataTest
         Assert.True(gif.GifHandler == null);
     }
 
-    [Fact] // Job 22: TinyXmlReader tags and contents, question answers, beacon key, position distance
+    [Fact] // TinyXmlReader tags and contents, question answers, beacon key, position distance
     public void XmlQuestionBeaconPosition()
     {
         var xml = new TinyXmlReader("<a k='1'> hi <b>t</b></a>");
@@ -344,7 +344,7 @@ public class DataModelTests : DataTest
         Assert.Equal(5f, Position.Distance(new Position(1, 1, 100), new Position(4, 5)));
     }
 
-    [Fact] // Job 23: plugin messages reach the step and error listeners; negative steps read 0, empty errors dropped
+    [Fact] // Plugin messages reach the step and error listeners; negative steps read 0, empty errors dropped
     public void StepCounterMessages()
     {
         var counter = Make<StepCounterUnity>("Steps");
@@ -358,7 +358,7 @@ public class DataModelTests : DataTest
 
     static void Work(PolyToolkitInternal.BackgroundWork w) { w.BackgroundWork(); w.PostWork(); }
 
-    [Fact] // Job 24: Poly list and asset responses parsed through the background works; an error response is not ok
+    [Fact] // Poly list and asset responses parsed through the background works; an error response is not ok
     public void PolyResponsesParsed()
     {
         const string asset = "{\"name\":\"assets/c1\",\"displayName\":\"Chair\",\"formats\":[{\"formatType\":\"OBJ\",\"root\":{\"relativePath\":\"chair.obj\"}}]}";

@@ -7,14 +7,14 @@ using Vuforia;
 using Xunit;
 using Status = Vuforia.TrackableBehaviour.Status;
 
-/// <summary>Jobs 1, 2, 9, 10, 11, 13, 14 and 25: the scene scripts joined in small scenes.</summary>
+/// <summary>The scene scripts joined in small scenes.</summary>
 public class SceneTests : GameTest
 {
     static Text Txt(string n, GameObject p = null) => Make<Text>(n, p, ("text", n));
 
     static void Near(Vector3 a, Vector3 b) => Assert.True(Vector3.Distance(a, b) < 1e-3, a + " vs " + b);
 
-    /// <summary>Job 1: a tap fades to white, "Start" loads under the kept splash, which fades out and goes.</summary>
+    /// <summary>A tap fades to white, "Start" loads under the kept splash, which fades out and goes.</summary>
     [Fact]
     public void SplashFadesLoadsStartAndGoes()
     {
@@ -32,7 +32,7 @@ public class SceneTests : GameTest
         RunUntil(() => canvas == null);
     }
 
-    /// <summary>Job 2: texts set, back key hands over to the previous panel, GoScanner waits for loaded contents, saves, opens "Scanner".</summary>
+    /// <summary>Texts set, back key hands over to the previous panel, GoScanner waits for loaded contents, saves, opens "Scanner".</summary>
     [Fact]
     public void IntroPanelBackKeyAndGoScanner()
     {
@@ -66,7 +66,7 @@ public class SceneTests : GameTest
         Assert.True(File.Exists(AppConstants.ENTITY_WAYPOINT_FILE) && File.Exists(AppConstants.ENTITY_EVENT_FILE));
     }
 
-    /// <summary>Job 9: side panel starts off, shows, its return button hides it and the canvas goes off; the main canvas hides late unless shown again.</summary>
+    /// <summary>Side panel starts off, shows, its return button hides it and the canvas goes off; the main canvas hides late unless shown again.</summary>
     [Fact]
     public void SidePanelShowReturnAndCanvasOff()
     {
@@ -99,7 +99,7 @@ public class SceneTests : GameTest
         Assert.False(canvas.enabled);
     }
 
-    /// <summary>Job 10: each toggle flips its On/Off visuals, the torch and the camera side.</summary>
+    /// <summary>Each toggle flips its On/Off visuals, the torch and the camera side.</summary>
     [Fact]
     public void FlashAndCameraTogglesFlipVisualsAndDevice()
     {
@@ -128,7 +128,7 @@ public class SceneTests : GameTest
         Assert.True(!cam.FlashTorchMode && cam.GetCameraDirection() == CameraDevice.CameraDirection.CAMERA_BACK);
     }
 
-    /// <summary>Job 11: helper hidden at data ready, back after 300 s, a click replays its buttons; stays hidden once the game is over.</summary>
+    /// <summary>Helper hidden at data ready, back after 300 s, a click replays its buttons; stays hidden once the game is over.</summary>
     [Fact]
     public void HelperButtonHidesReturnsAndReplays()
     {
@@ -154,7 +154,7 @@ public class SceneTests : GameTest
         Assert.False(help.activeSelf);
     }
 
-    /// <summary>Job 13: the tracked marker gives its point number, none gives -1, the fresque -2.</summary>
+    /// <summary>The tracked marker gives its point number, none gives -1, the fresque -2.</summary>
     [Fact]
     public void ScanGivesPointNoneOrFresque()
     {
@@ -169,7 +169,7 @@ public class SceneTests : GameTest
         Assert.Equal(-2, sm.DoScan());
     }
 
-    /// <summary>Job 14: the visitor's uploaded pictures on turning rings (5 then the rest), a tap brings one forward and back, losing the target clears them.</summary>
+    /// <summary>The visitor's uploaded pictures on turning rings (5 then the rest), a tap brings one forward and back, losing the target clears them.</summary>
     [Fact]
     public void FresqueRingsTapAndLoss()
     {
@@ -207,7 +207,7 @@ public class SceneTests : GameTest
         Assert.Equal(0, fresque.transform.childCount);
     }
 
-    /// <summary>Job 25: Rotate turns about the world axis, PlaneRotation about its own up, side panels sized around the photo, kept objects survive a load until DestroyAll.</summary>
+    /// <summary>Rotate turns about the world axis, PlaneRotation about its own up, side panels sized around the photo, kept objects survive a load until DestroyAll.</summary>
     [Fact]
     public void RotatorsSnapPanelsAndKeptObjects()
     {

@@ -10,7 +10,7 @@ using Vuforia;
 using Xunit;
 using Status = Vuforia.TrackableBehaviour.Status;
 
-/// <summary>Jobs 4-8, 12 and 15: the menus, waypoint pages, AR content and lists in small scenes.</summary>
+/// <summary>The menus, waypoint pages, AR content and lists in small scenes.</summary>
 public class UiTests : GameTest
 {
     static readonly byte[] Gif = { 71, 73, 70, 56, 57, 97, 44, 1, 200, 0, 128, 0, 0, 0, 0, 0, 255, 255, 255, 44, 0, 0, 0, 0, 1, 0, 1, 0, 0, 2, 2, 68, 1, 0, 59 };
@@ -138,7 +138,7 @@ public class UiTests : GameTest
         return q;
     }
 
-    /// <summary>Job 4: the event's logo and score, AddScore's "+ 500" and refresh, auto-hide restarted by a new score.</summary>
+    /// <summary>The event's logo and score, AddScore's "+ 500" and refresh, auto-hide restarted by a new score.</summary>
     [Fact]
     public void ScoreBubbleShowsLogoScoreEffectAndHides()
     {
@@ -159,7 +159,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 4: data ready before any visitor: the bubble waits, then shows the visitor's points.</summary>
+    /// <summary>Data ready before any visitor: the bubble waits, then shows the visitor's points.</summary>
     [Fact]
     public void ScoreBubbleWaitsForAVisitor()
     {
@@ -173,7 +173,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 5: the visitor's texts, then reopening asks the server for step data and redraws.</summary>
+    /// <summary>The visitor's texts, then reopening asks the server for step data and redraws.</summary>
     [Fact]
     public void ProfileShowsVisitorAndRedrawsOnReopen()
     {
@@ -198,7 +198,7 @@ public class UiTests : GameTest
         Assert.Equal(head + "3 kilometers walked 1200 1 marker found\nPlaying time: 0 minute\n star", Show(pm));
     }
 
-    /// <summary>Job 6: rows by number, locked "?", a clue's notification, a found marker's pages, "no result" when empty.</summary>
+    /// <summary>Rows by number, locked "?", a clue's notification, a found marker's pages, "no result" when empty.</summary>
     [Fact]
     public void MarkersMenuListsCluesPagesAndNoResult()
     {
@@ -241,7 +241,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 7: question pages: one answer at a time, colours, answer sent and saved, +500 once, shown answered after reload.</summary>
+    /// <summary>Question pages: one answer at a time, colours, answer sent and saved, +500 once, shown answered after reload.</summary>
     [Fact]
     public void QuestionPagesScoreOnceAndShowAnsweredAfterReload()
     {
@@ -291,7 +291,7 @@ public class UiTests : GameTest
         Assert.All(StandIn.Errors, e => Assert.Equal("INVALID number of answer for question", e));
     }
 
-    /// <summary>Job 13: a tracked point shows its content and opens its locked waypoint's pages once; passing them unlocks, saves and scores the scan.</summary>
+    /// <summary>A tracked point shows its content and opens its locked waypoint's pages once; passing them unlocks, saves and scores the scan.</summary>
     [Fact]
     public void ScannedPointOpensPagesThenUnlocks()
     {
@@ -327,7 +327,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 7: photo page: information, take, review writes a watermarked JPG and uploads it; next time straight to taking, skip sends nothing.</summary>
+    /// <summary>Photo page: information, take, review writes a watermarked JPG and uploads it; next time straight to taking, skip sends nothing.</summary>
     [Fact]
     public void PhotoPageWritesWatermarkedJpgAndUploads()
     {
@@ -378,7 +378,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 7: audio length and play/pause, local video, YouTube link label and icon, image, and the page dots along the pages; a question without its page is skipped.</summary>
+    /// <summary>Audio length and play/pause, local video, YouTube link label and icon, image, and the page dots along the pages; a question without its page is skipped.</summary>
     [Fact]
     public void PagesPlayAudioShowLinkAndImageWithDots()
     {
@@ -430,7 +430,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 8: the event's map image, zoom in stops at 4 and zoom out at 0.5.</summary>
+    /// <summary>The event's map image, zoom in stops at 4 and zoom out at 0.5.</summary>
     [Fact]
     public void MapShowsEventMapAndZoomStaysWithinLimits()
     {
@@ -457,7 +457,7 @@ public class UiTests : GameTest
         Assert.Equal(low, Zoom(map.ZoomOut));
     }
 
-    /// <summary>Job 12: image, 300x200 GIF scaled 0.1 wide by 0.0667 high, OBJ and Poly assets under the markers, hidden, turning, light by marker type; MarkerLoader on LOADED, once.</summary>
+    /// <summary>Image, 300x200 GIF scaled 0.1 wide by 0.0667 high, OBJ and Poly assets under the markers, hidden, turning, light by marker type; MarkerLoader on LOADED, once.</summary>
     [Fact]
     public void ArMediaLoaderPlacesContentHiddenAndPicksLight()
     {
@@ -504,7 +504,7 @@ public class UiTests : GameTest
         Assert.Empty(StandIn.Errors);
     }
 
-    /// <summary>Job 15: leaderboard's top three item and rows, team backgrounds, pooled rows reused, foreign items destroyed.</summary>
+    /// <summary>Leaderboard's top three item and rows, team backgrounds, pooled rows reused, foreign items destroyed.</summary>
     [Fact]
     public void LeaderboardTopThreeTeamsAndPoolReuse()
     {
@@ -532,7 +532,7 @@ public class UiTests : GameTest
         Assert.True(special == null);
     }
 
-    /// <summary>Job 15: schedule day tabs with French day names, the chosen day's events, a tab tap; LocalizationUIText.</summary>
+    /// <summary>Schedule day tabs with French day names, the chosen day's events, a tab tap; LocalizationUIText.</summary>
     [Fact]
     public void ScheduleFrenchDayTabsListTheChosenDay()
     {
