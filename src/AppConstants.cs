@@ -100,9 +100,9 @@ public class AppConstants
     #endregion
 
     #region Augmented Content type
-    public static int AUGMENTED_CONTENT_TYPE_MODEL = 1;
-    public static int AUGMENTED_CONTENT_TYPE_IMAGE = 2;
-    public static int AUGMENTED_CONTENT_TYPE_VIDEO = 3;
+    public const int AUGMENTED_CONTENT_TYPE_MODEL = 1;
+    public const int AUGMENTED_CONTENT_TYPE_IMAGE = 2;
+    public const int AUGMENTED_CONTENT_TYPE_VIDEO = 3;
     #endregion
 
     #region Data Files

@@ -11,13 +11,13 @@ public class MarkerHelperButtonBehaviour : MonoBehaviour
     private Button[] ButtonsToSimulate; // Buttons that wake the "NO Found Markers"
 
     private Button mButton;
-    private float TimeToShow = 300f; // 300 sec -> 5 minutes
+    private float TimeToShow = AppConstants.TIME_TO_SHOW_HELPER_CLUE; // 300 sec -> 5 minutes
 
     // Use this for initialization
     void Start ()
 	{
         mButton = GetComponent<Button>();
-        EventStarter.GetInstance().OnDataReady += new System.Action(SetupMarkerHelp);
+        EventStarter.GetInstance().OnDataReady += SetupMarkerHelp;
     }
 
     void SetupMarkerHelp()

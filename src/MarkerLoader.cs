@@ -25,7 +25,7 @@ public class MarkerLoader : MonoBehaviour, OnEventChangeListener
     {
         EventManager.GetInstance().AddEventListener(this);
 
-        //Wait for the Vuforia Aengine to boot so marker registering won't trigger loading
+        //Wait for the Vuforia engine to boot so marker registering won't trigger loading
         yield return new WaitForSeconds(3f);
         runMarkerLoading();
     }
@@ -54,14 +54,14 @@ public class MarkerLoader : MonoBehaviour, OnEventChangeListener
             {
                 foreach (Media media in content.GetArMedias())
                 {
-                    // Type 2 goes to loadImage and type 1 to load3DModel. Any other value loads
+                    // An image goes to loadImage and a model to load3DModel. Any other type loads
                     // nothing.
                     switch (media.Type)
                     {
-                        case 2:
+                        case AppConstants.AUGMENTED_CONTENT_TYPE_IMAGE:
                             loadImage(media, markerId - 1);
                             break;
-                        case 1:
+                        case AppConstants.AUGMENTED_CONTENT_TYPE_MODEL:
                             load3DModel(media, markerId - 1);
                             break;
                     }
