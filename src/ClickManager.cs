@@ -38,7 +38,7 @@ public class ClickManager : MonoBehaviour {
 
 					// Every plane receives the same click, so only the plane whose collider was
 					// hit reacts.
-					if(hit.collider == ((Collider) transform.GetComponent<Collider>())){
+					if(hit.collider == transform.GetComponent<Collider>()){
 					if(fres.lastSelectedObject == null){
 						// The ring position, scale and parent are saved first, because reparenting
 						// to the image target changes the local coordinates.

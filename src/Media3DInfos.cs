@@ -205,8 +205,7 @@ public class Media3DInfos
 		Quaternion xRot = Quaternion.AngleAxis(angles.x, Vector3.right);
 		Quaternion yRot = Quaternion.AngleAxis(angles.y, Vector3.up);
 		Quaternion zRot = Quaternion.AngleAxis(angles.z, Vector3.forward);
-		Quaternion rot = zRot * yRot * xRot;
-		return rot;
+		return zRot * yRot * xRot;
 	}
 
 	private Quaternion ZXYtoXYZ(Vector3 v)
@@ -214,9 +213,7 @@ public class Media3DInfos
 		Quaternion xRot = Quaternion.AngleAxis(v.x, Vector3.right);
 		Quaternion yRot = Quaternion.AngleAxis(-v.y, Vector3.up);
 		Quaternion zRot = Quaternion.AngleAxis(-v.z, Vector3.forward);
-		Quaternion rot = zRot * yRot * xRot;
-
-		return rot;
+		return zRot * yRot * xRot;
 	}
 
 	/// <summary>
@@ -234,10 +231,7 @@ public class Media3DInfos
 		rotationMatrixUnity.m12 *= -1;
 		rotationMatrixUnity.m20 *= -1;
 		rotationMatrixUnity.m21 *= -1;
-		UnityEngine.Quaternion quaternionX = ExtractRotationFromMatrix( ref rotationMatrixUnity);
-		Vector3 eulerUnity = quaternionX.eulerAngles;
-
-		return eulerUnity;
+		return ExtractRotationFromMatrix( ref rotationMatrixUnity).eulerAngles;
 	}
 
 	/// <summary>

@@ -91,7 +91,7 @@ public class ScoreUIManager : MonoBehaviour
 
         // Shows the Inspector type until the event data arrives.
         SetLogoScore(Type);
-        EventStarter.GetInstance().OnDataReady += new System.Action(SetupInfos);
+        EventStarter.GetInstance().OnDataReady += SetupInfos;
     }
 
     void SetupInfos()

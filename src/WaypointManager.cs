@@ -50,8 +50,8 @@ public class WaypointManager
 
     public List<Waypoint> GetAllWaypoint()
     {
-        return Waypoints.Select((KeyValuePair<int, Waypoint> wp) => { return wp.Value; })
-                .OrderBy((wp) => { return wp.Content.Number; })
+        return Waypoints.Select(wp => wp.Value)
+                .OrderBy(wp => wp.Content.Number)
                 .ToList();
     }
 
