@@ -22,7 +22,7 @@ public class MediaGIF
     public GameObject GifHandler;
 
     [System.NonSerialized]
-    public UniGifImage UnifGif;
+    public UniGifImage UniGif;
 
     /// <summary>
     /// Creates a new GameObject for the decoder each call; Clean must be called to destroy it.
@@ -30,11 +30,11 @@ public class MediaGIF
     public void DecodeGIF (byte[] bytes)
     {
         GifHandler = new GameObject();
-        UnifGif = GifHandler.AddComponent<UniGifImage>();
+        UniGif = GifHandler.AddComponent<UniGifImage>();
 
         // Start is called by hand because the component has only just been added.
-        UnifGif.Start();
-        UnifGif.SetGifFromBytes(bytes, false);
+        UniGif.Start();
+        UniGif.SetGifFromBytes(bytes, false);
     }
 
     public void Clean()

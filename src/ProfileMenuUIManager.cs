@@ -71,10 +71,10 @@ public class ProfileMenuUIManager : MonoBehaviour
     /// The argument is treated as minutes. 125 gives 2 hours plus 5 minutes, 120 gives only the
     /// hour text, and 0 gives "0" minutes. The "s" plural suffix is passed in as a format argument.
     /// </summary>
-    static string GetDayOfWeekFromDateTime(int timestamp)
+    static string GetFormatedGameTime(int gameTime)
     {
-        int hours = timestamp / 60;
-        int minutes = timestamp % 60;
+        int hours = gameTime / 60;
+        int minutes = gameTime % 60;
         string timeformat = string.Empty;
 
         if (hours > 0)
@@ -93,7 +93,7 @@ public class ProfileMenuUIManager : MonoBehaviour
         // The marker line takes the unlocked count and two plural suffixes, each "s" when more
         // than one marker is unlocked.
         string part1 = string.Format(LocalizationManager.Instance.GetText("MENU_SCORE_ACTIVITY_MARKER") + "\n", WaypointManager.GetInstance().GetUnlockedWaypointCount(), WaypointManager.GetInstance().GetUnlockedWaypointCount() > 1 ? "s" : string.Empty, WaypointManager.GetInstance().GetUnlockedWaypointCount() > 1 ? "s" : string.Empty);
-        string part2 = string.Format(LocalizationManager.Instance.GetText("MENU_SCORE_ACTIVITY_TIME") + "\n", GetDayOfWeekFromDateTime(CurrentVisitor.VisitorData.CurrentGameTime));
+        string part2 = string.Format(LocalizationManager.Instance.GetText("MENU_SCORE_ACTIVITY_TIME") + "\n", GetFormatedGameTime(CurrentVisitor.VisitorData.CurrentGameTime));
 
         return part1 + part2;
     }

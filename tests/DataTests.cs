@@ -319,7 +319,7 @@ public class DataModelTests : DataTest
         Assert.True(Near(new Vector3(0, 270, 0), Media3DInfos.ConvertThreejsEulerToUnity(new Vector3(0, Mathf.PI / 2, 0))));
         var gif = new MediaGIF();
         gif.DecodeGIF(Convert.FromBase64String("R0lGODlhAgABAIAAAAAAAP///yH5BAAKAAAALAAAAAACAAEAAAICRAoAIfkEAAoAAAAsAAAAAAIAAQAAAgIMCgA7"));
-        Assert.Equal((2, 1, 2), (gif.UnifGif.width, gif.UnifGif.height, gif.UnifGif.Frames.Count));
+        Assert.Equal((2, 1, 2), (gif.UniGif.width, gif.UniGif.height, gif.UniGif.Frames.Count));
         gif.Clean();
         StandIn.Frame();
         Assert.True(gif.GifHandler == null);
